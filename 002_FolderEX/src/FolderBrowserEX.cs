@@ -294,7 +294,7 @@ namespace FolderEX
             }
             else
             {
-                treeViewEXFolders.Nodes.Remove(node);
+                node.Remove();
             }
         }
 
@@ -2084,7 +2084,7 @@ namespace FolderEX
             int i = 2;
             string name = "New folder";
             List<string> folders = new List<string>(Directory.GetDirectories(path));
-            while (folders.Contains(path + @"\" + name))
+            while (folders.Contains(path + Path.DirectorySeparatorChar + name))
             {
                 name = "New folder (" + i + ")";
                 i++;
@@ -2106,10 +2106,10 @@ namespace FolderEX
             treeViewEXFolders.LabelEdit = true;
             node.ImageIndex = IMAGEFOLDER;
             node.SelectedImageIndex = IMAGEFOLDER;
-            if (CreateFolder(path.Name + @"\" + name))
+            if (CreateFolder(path.Name + Path.DirectorySeparatorChar + name))
             {
                 node.Text = name;
-                node.Name = path.Name + @"\" + name;
+                node.Name = path.Name + Path.DirectorySeparatorChar + name;
                 if (path.Name == Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory))
                 {
                     desktopnode.Nodes.Add(node);
