@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.ComponentModel;
+using AudioPlayerCTL;
 
 namespace Photo_List_Manager
 {
