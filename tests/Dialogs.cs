@@ -79,7 +79,7 @@ namespace Tests
         }
 
         /// <summary>Runs answer on the next form of type formType to open, from within its modal loop.</summary>
-        private static void Answer(string formType, Action<Form> answer)
+        public static void Answer(string formType, Action<Form> answer)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>

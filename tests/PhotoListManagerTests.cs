@@ -1,3 +1,4 @@
+extern alias photos;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,8 +8,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using AudioPlayerCTL;
-using Photo_List_Manager;
+using photos::Photo_List_Manager;
+using ProgressBarTX = photos::AudioPlayerCTL.ProgressBarTX;
 using Xunit;
 using static Tests.Dialogs;
 

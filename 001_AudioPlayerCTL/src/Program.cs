@@ -6,14 +6,19 @@ namespace AudioPlayer
 {
     static class Program
     {
-        /// <summary>
-        /// A window that hosts the player and follows its height (90 with the playlist hidden,
-        /// 200 shown).
-        /// </summary>
         [STAThread]
         static void Main()
         {
             Application.EnableVisualStyles();
+            Application.Run(CreateWindow());
+        }
+
+        /// <summary>
+        /// A window that hosts the player and follows its height (90 with the playlist hidden,
+        /// 200 shown).
+        /// </summary>
+        internal static Form CreateWindow()
+        {
             Form window = new Form();
             window.Text = "Audio Player";
             window.FormBorderStyle = FormBorderStyle.FixedSingle;
@@ -22,7 +27,7 @@ namespace AudioPlayer
             window.Controls.Add(player);
             window.ClientSize = player.Size;
             player.SizeChanged += (sender, e) => window.ClientSize = player.Size;
-            Application.Run(window);
+            return window;
         }
     }
 }
