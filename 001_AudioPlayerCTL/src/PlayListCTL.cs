@@ -302,7 +302,7 @@ namespace AudioPlayerCTL
             if (listViewEXPlayList.InvokeRequired)
             {
                 UpdatelistViewPlayListCallback d = new UpdatelistViewPlayListCallback(UpdatelistViewPlayList);
-                this.Invoke(d, new object[] { file, fileidx });
+                listViewEXPlayList.Invoke(d, new object[] { file, fileidx });
             }
             else
             {
