@@ -141,7 +141,7 @@ namespace Tests
                 Assert.Equal(1F, Find<ProgressBarTX>(form, "progressBarTXDuplicates").Value);
                 ListView list = Find<ListView>(form, "listViewEXDuplicates");
                 Assert.Equal(Path.Combine(dir, "copy.png"), list.Items.Cast<ListViewItem>().Single().Text);
-                Assert.Equal(1, list.LargeImageList.Images.Count);
+                Assert.Single(list.LargeImageList.Images);
                 Find<Button>(form, "buttonUpdate").PerformClick();
             }, out result);
             Assert.Equal(DialogResult.Yes, result);
