@@ -189,6 +189,8 @@ namespace Tests
                 using (FileStream stream = File.Create(playlist)) new DataContractSerializer(typeof(List<string>)).WriteObject(stream, new List<string> { top, other });
                 Start(() =>
                 {
+                    // A remembered Linux path would be handed to the dialog's Windows-only SelectedPath walk.
+                    player.FolderPath = "";
                     Answer("FolderBrowserEX", dialog =>
                     {
                         TreeView tree = Find<TreeView>(dialog, "treeViewEXFolders");
