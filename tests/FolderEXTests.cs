@@ -108,7 +108,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F2_ExistingNameCancelledRemovesTheNewFolder()
+        public void F2_ExistingNameAsksAgainOrRemovesTheNewFolder()
         {
             Directory.CreateDirectory(Path.Combine(folder, "Taken"));
             string caption = null;
@@ -118,10 +118,23 @@ namespace Tests
                 Tree.SelectedNode = DesktopFolderNode(folder);
                 Find<Button>(form, "buttonNewFolder").PerformClick();
                 TreeNode created = DesktopFolderNode(folder).Nodes[Path.Combine(folder, "New folder")];
-                Func<string> box = AnswerMessageBox(DialogResult.Cancel);
+                Func<string> box = AnswerMessageBox(DialogResult.OK);
                 EndEdit(created, "Taken");
                 caption = box();
+                Assert.Equal("New folder", created.Text);
+                Assert.True(Directory.Exists(created.Name));
+                EndEdit(created, "Other");
+                Assert.Equal("Other", created.Text);
+                Assert.Equal(Path.Combine(folder, "Other"), created.Name);
+                Assert.True(Directory.Exists(created.Name));
+                Assert.False(Tree.LabelEdit);
+
+                Find<Button>(form, "buttonNewFolder").PerformClick();
+                created = DesktopFolderNode(folder).Nodes[Path.Combine(folder, "New folder")];
+                AnswerMessageBox(DialogResult.Cancel);
+                EndEdit(created, "Taken");
                 Assert.Null(created.TreeView);
+                Assert.False(Tree.LabelEdit);
             });
             Assert.Equal("Make New Folder", caption);
             Assert.False(Directory.Exists(Path.Combine(folder, "New folder")));
@@ -152,6 +165,13 @@ namespace Tests
                 Assert.Equal(Path.GetFileName(renamed), DesktopFolderNode(renamed).Text);
                 Directory.Delete(renamed);
                 Assert.True(WaitFor(() => DesktopFolderNode(renamed) == null), "deleted");
+
+                TreeNode node = DesktopFolderNode(folder);
+                node.Expand();
+                typeof(TreeViewEX).GetField("mPoint", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(Tree, new Point(node.Bounds.Left + 2, node.Bounds.Top + 2));
+                string sub = Directory.CreateDirectory(Path.Combine(folder, "Sub")).FullName;
+                Assert.True(WaitFor(() => node.Nodes[sub] != null), "subfolder");
             });
         }
 
@@ -179,6 +199,35 @@ namespace Tests
             Assert.True(dialog.ShowSubFolderCheckBox && dialog.ShowNewFolderButton);
             Assert.Null(dialog.Icon);
             Assert.False(form.ShowIcon);
+            Run(form, dialog.ShowDialog, () =>
+            {
+                Assert.Equal("Browse For Folder", form.Text);
+                Assert.Equal("", Find<Label>(form, "labelDescription").Text);
+                Assert.True(Find<CheckBox>(form, "checkBoxSubFolders").Visible);
+                Assert.True(Find<Button>(form, "buttonNewFolder").Visible);
+                Assert.Single(Tree.Nodes.Cast<TreeNode>());
+                Assert.Single(Tree.Nodes[0].Nodes.Find(folder, false));
+            });
+        }
+
+        [Fact]
+        public void F5_PathTheTreeDoesNotHoldOpensWithNothingPreselected()
+        {
+            string elsewhere = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "FolderEXTest " + Guid.NewGuid().ToString("N"))).FullName;
+            NewDialog();
+            dialog.SelectedPath = elsewhere;
+            try
+            {
+                Run(form, dialog.ShowDialog, () =>
+                {
+                    Button ok = Find<Button>(form, "buttonOK");
+                    Assert.True(Tree.SelectedNode == null || Tree.SelectedNode == Tree.Nodes[0]);
+                    Assert.False(ok.Enabled);
+                    Tree.SelectedNode = DesktopFolderNode(folder);
+                    Assert.True(ok.Enabled);
+                });
+            }
+            finally { Directory.Delete(elsewhere); }
         }
     }
 }

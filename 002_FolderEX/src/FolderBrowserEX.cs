@@ -257,8 +257,8 @@ namespace FolderEX
         }
 
         /// <summary>
-        /// An expanded parent is collapsed and expanded again: AfterCollapse restores the
-        /// placeholder and BeforeExpand reloads from disk, so the new folder shows up. A collapsed
+        /// An expanded parent has its children reloaded from disk in place, so the new folder shows
+        /// up (a collapse could be cancelled by TreeViewEX's click-only-expands rule). A collapsed
         /// parent only gets the placeholder, and its next expansion reads the disk.
         /// </summary>
         private void AddDesktopSubNode(TreeNode node)
@@ -273,8 +273,7 @@ namespace FolderEX
                 treeViewEXFolders.BeginUpdate();
                 if (node.IsExpanded)
                 {
-                    node.Collapse();
-                    node.Expand();
+                    UpdateSubFolders(node);
                 }
                 else
                 {
@@ -456,7 +455,7 @@ namespace FolderEX
 
         private void treeViewEXFolders_AfterLabelEdit(object sender, NodeLabelEditEventArgs e)
         {
-            UpdateNewFolder(e.Node, e.Label);
+            e.CancelEdit = !UpdateNewFolder(e.Node, e.Label);
             dWatcher.EnableRaisingEvents = true;
         }
         #endregion
@@ -593,8 +592,13 @@ namespace FolderEX
             }
             path.Add("");
             // The first entry is looked up by Name anywhere in the tree. If nothing matches,
-            // indexing the empty result throws IndexOutOfRangeException.
-            TreeNode node = treeViewEXFolders.Nodes.Find(path[0], true)[0];
+            // nothing is preselected.
+            TreeNode[] found = treeViewEXFolders.Nodes.Find(path[0], true);
+            if (found.Length == 0)
+            {
+                return;
+            }
+            TreeNode node = found[0];
             treeViewEXFolders.BeginUpdate();
             SearchNodes(node, path);
             SearchNode.EnsureVisible();
@@ -748,9 +752,12 @@ namespace FolderEX
         /// because every other entry hangs under it. fstate is read before any folder is filtered.
         /// Version 6 with minor above 0 gets libraries and the user folder; 6.0 gets the user and
         /// public folders; 5 gets My Documents. Desktop folders come last, after the fixed entries.
+        /// The tree is emptied first, so each show of the reused form builds one clean tree.
         /// </summary>
         private void PopulateTreeView()
         {
+            treeViewEXFolders.Nodes.Clear();
+            desktopnode.Nodes.Clear();
             LoadImageRes();
             PopulateDesktop();
             fstate = GetFolderShellSetting();
@@ -2171,11 +2178,12 @@ namespace FolderEX
         /// <summary>
         /// Runs when the inline edit of a newly made folder ends. label is null when the edit was
         /// cancelled, and the folder then keeps its generated name. If the typed name already
-        /// exists, the text is reset from the path. OK reopens the edit with LabelEdit still on;
-        /// Cancel removes the node and deletes the folder just created. Otherwise the folder is
-        /// moved first and Name updated after the move.
+        /// exists, the text is reset from the path and false is returned, so the label is not
+        /// applied. OK reopens the edit with LabelEdit still on, once this edit has ended; Cancel
+        /// removes the node and deletes the folder just created. Otherwise the folder is moved
+        /// first and Name updated after the move.
         /// </summary>
-        private void UpdateNewFolder(TreeNode node, string label)
+        private bool UpdateNewFolder(TreeNode node, string label)
         {
             if (Directory.Exists(ExtractFullPath(node.Name) + label) && label != null)
             {
@@ -2186,15 +2194,17 @@ namespace FolderEX
                     MessageBoxIcon.Warning);
                 if (res == DialogResult.OK)
                 {
-                    node.BeginEdit();
+                    BeginInvoke((Action)node.BeginEdit);
                 }
                 else if (res == DialogResult.Cancel)
                 {
+                    treeViewEXFolders.LabelEdit = false;
                     // node.Name still holds the generated path, so this deletes the folder
                     // CreateNewFolder made.
                     node.Remove();
                     Directory.Delete(node.Name);
                 }
+                return false;
             }
             else
             {
@@ -2209,6 +2219,7 @@ namespace FolderEX
                 }
                 treeViewEXFolders.LabelEdit = false;
             }
+            return true;
         }
 
         /// <summary>
