@@ -42,6 +42,8 @@ namespace Tests
             string a = Write("a.plst", new List<string> { "x1", "x2" });
             string b = Write("b.plst", new List<string> { "x3" });
             string c = Write("c.plst", new ArrayList { "x2", "x4" });
+            string bad = Path.Combine(dir, "bad.plst");
+            File.WriteAllText(bad, "not a photo list");
             ListFileMerger merger = new ListFileMerger();
             TextBox saveAs = Find<TextBox>(merger, "textBoxSaveAs");
             Run(merger, merger.ShowDialog, () =>
@@ -54,15 +56,22 @@ namespace Tests
                 AnswerFileDialog("\"" + a + "\" \"" + c + "\"");
                 browse.PerformClick();
                 Assert.Equal(new[] { a, b, c }, files.Items.Cast<string>());
-                files.SelectedItem = b;
+                files.SetSelected(0, true);
+                files.SetSelected(1, true);
                 Find<Button>(merger, "buttonRemove").PerformClick();
-                Assert.Equal(new[] { a, c }, files.Items.Cast<string>());
+                Assert.Equal(new[] { c }, files.Items.Cast<string>());
+                AnswerFileDialog("\"" + a + "\" \"" + bad + "\"");
+                browse.PerformClick();
                 saveAs.Text = Path.Combine(dir, "merged.txt");
+                AnswerMessageBox(DialogResult.OK);
+                merge.PerformClick();
+                Assert.Equal(new[] { "x2", "x4", "x1" }, Read(saveAs.Text));
+                File.Delete(saveAs.Text);
                 AnswerMessageBox(DialogResult.OK);
                 merge.PerformClick();
             });
             Assert.Equal(Path.Combine(dir, "merged.plst"), saveAs.Text);
-            Assert.Equal(new[] { "x1", "x2", "x4" }, Read(saveAs.Text));
+            Assert.Equal(new[] { "x2", "x4", "x1" }, Read(saveAs.Text));
         }
 
         [Fact]

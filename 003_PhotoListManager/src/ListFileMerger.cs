@@ -63,12 +63,12 @@ namespace Photo_List_Manager
         {
             if (this.listBoxListFiles.SelectedItems.Count > 0 )
             {
-                // Always takes SelectedItems[0], because each removal shrinks the selection. The
-                // path is dropped from fileslist first, while the item is still selected.
-                while (this.listBoxListFiles.SelectedItems.Count > 0)
+                // Walks a copy of the selection taken before the first removal, so exactly the
+                // selected items go, from fileslist and from the list box.
+                foreach (object item in new ArrayList(this.listBoxListFiles.SelectedItems))
                 {
-                    this.fileslist.Remove(this.listBoxListFiles.SelectedItems[0].ToString());
-                    this.listBoxListFiles.Items.Remove(this.listBoxListFiles.SelectedItems[0]);
+                    this.fileslist.Remove(item.ToString());
+                    this.listBoxListFiles.Items.Remove(item);
                 }
             }
             if( this.listBoxListFiles.Items.Count == 0 )
@@ -196,7 +196,7 @@ namespace Photo_List_Manager
             List<String> alist = new List<string>();
             // The first read consumes the stream, so it is rewound before trying the older
             // ArrayList form. If both reads fail, the error is swallowed and an empty list is
-            // returned, so a bad file adds nothing to the merge.
+            // returned, so a bad file adds nothing to the merge. The stream is closed either way.
             FileStream fStream = new FileStream(fp, FileMode.Open);
 
             try
@@ -222,6 +222,10 @@ namespace Photo_List_Manager
                 catch
                 {
                 }
+            }
+            finally
+            {
+                fStream.Close();
             }
             return alist;
         }
