@@ -144,7 +144,7 @@ namespace System.Windows.Media
 
         /// <summary>
         /// While the clock runs, sets a timer for the end of the media, which raises MediaEnded once
-        /// and holds the clock there.
+        /// and holds the clock there. A timer that fires before the clock gets there is set again.
         /// </summary>
         private void ScheduleEnd()
         {
@@ -154,7 +154,8 @@ namespace System.Windows.Media
             TimeSpan remaining = length.TimeSpan - Position;
             endTimer = new Timer(state => Post(() =>
             {
-                if (!clock.IsRunning || Position < length.TimeSpan) return;
+                if (!clock.IsRunning) return;
+                if (Position < length.TimeSpan) { ScheduleEnd(); return; }
                 start = length.TimeSpan;
                 clock.Reset();
                 if (MediaEnded != null) MediaEnded(this, EventArgs.Empty);

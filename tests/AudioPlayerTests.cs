@@ -187,22 +187,25 @@ namespace Tests
                 string other = Wav("other.wav", 1);
                 string playlist = Path.Combine(dir, "add.plt");
                 using (FileStream stream = File.Create(playlist)) new DataContractSerializer(typeof(List<string>)).WriteObject(stream, new List<string> { top, other });
+                int shown = 0;
                 Start(() =>
                 {
-                    // A remembered Linux path would be handed to the dialog's Windows-only SelectedPath walk.
-                    player.FolderPath = "";
                     Answer("FolderBrowserEX", dialog =>
                     {
                         TreeView tree = Find<TreeView>(dialog, "treeViewEXFolders");
                         tree.SelectedNode = tree.Nodes[0].Nodes[folder];
                         Find<CheckBox>(dialog, "checkBoxSubFolders").Checked = true;
                         Find<Button>(dialog, "buttonOK").PerformClick();
+                        shown++;
                     });
                     Menu("toolStripMenuAddFolder");
                     WaitForList(2);
                     Assert.Equal(new[] { "1 top.wav 00:01", "2 inner.wav 00:02" }, Rows());
                     Assert.Equal(folder, list.FolderPath);
                     Assert.True(list.SubFolders);
+                    Answer("FolderBrowserEX", dialog => { shown++; Find<Button>(dialog, "buttonCancel").PerformClick(); });
+                    Menu("toolStripMenuAddFolder");
+                    Assert.Equal(2, shown);
                     AnswerFileDialog(playlist);
                     Menu("toolStripMenuAddPlaylist");
                     WaitForList(3);
@@ -218,18 +221,19 @@ namespace Tests
         [Fact]
         public void A3_RemoveSelectedRowsThenRemoveAll()
         {
-            string one = Wav("one.wav", 1), two = Wav("two.wav", 1), three = Wav("three.wav", 1);
+            string one = Wav("one.wav", 1), two = Wav("two.wav", 1), three = Wav("three.wav", 1), four = Wav("four.wav", 1);
             Start(() =>
             {
-                AddFiles(one, two, three);
-                WaitForList(3);
+                AddFiles(one, two, three, four);
+                WaitForList(4);
                 View.Items[1].Selected = true;
+                View.Items[2].Selected = true;
                 Raise(View, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-                Assert.True(WaitFor(() => View.Items[1].BackColor == Color.DimGray));
+                Assert.True(WaitFor(() => View.Items[2].BackColor == Color.DimGray));
                 Menu("toolStripMenuRemoveSelected");
                 WaitForList(2);
-                Assert.Equal(new[] { "1 one.wav 00:01", "2 three.wav 00:01" }, Rows());
-                Assert.Equal(new[] { one, three }, ReadList("Default.plt"));
+                Assert.Equal(new[] { "1 one.wav 00:01", "2 four.wav 00:01" }, Rows());
+                Assert.Equal(new[] { one, four }, ReadList("Default.plt"));
                 Menu("toolStripMenuRemoveAll");
                 WaitForList(0);
                 Assert.Empty(ReadList("Default.plt"));
@@ -297,13 +301,14 @@ namespace Tests
         [Fact]
         public void A6_TrackEndFollowsRepeatModeAndFailedFilesAreSkipped()
         {
-            string one = Wav("one.wav", 1), bad = NotAudio("bad.wav"), two = Wav("two.wav", 1);
+            string one = Wav("one.wav", 1), bad = NotAudio("bad.wav"), two = Wav("two.wav", 2);
             Start(() =>
             {
                 AddFiles(one, bad, two);
                 WaitForList(3);
                 Click("buttonBoxCTLPlayPause");
                 Assert.True(WaitFor(() => Shown("imageTextCTLFileName") == "two"), "skipped the failed file forward");
+                Assert.Equal(new[] { Color.White, Color.White, Color.DeepSkyBlue }, View.Items.Cast<ListViewItem>().Select(i => i.ForeColor));
                 Assert.True(WaitFor(() => !Field<bool>(player, "isPlaying")), "stopped at the end of the list");
 
                 Click("buttonBoxCTLRepeat");
@@ -363,6 +368,11 @@ namespace Tests
             });
         }
 
+        private static IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
         [Fact]
         public void A9_PlaylistButtonShowsAndHidesThePlaylist()
         {
@@ -372,6 +382,8 @@ namespace Tests
                 Click("buttonBoxCTLPlayList");
                 Assert.True(list.Visible);
                 Assert.Equal(200, window.ClientSize.Height);
+                foreach (Control child in Descendants(player).Where(c => c.Visible))
+                    Assert.True(window.ClientRectangle.Contains(window.RectangleToClient(child.RectangleToScreen(child.ClientRectangle))), child.Name);
                 Click("buttonBoxCTLPlayList");
                 Assert.False(list.Visible);
                 Assert.Equal(90, window.ClientSize.Height);

@@ -55,7 +55,7 @@ namespace Tests
             while (!done() && DateTime.Now < end)
             {
                 Application.DoEvents();
-                Thread.Sleep(20);
+                Thread.Sleep(1);
             }
             return done();
         }

@@ -508,7 +508,7 @@ namespace AudioPlayerCTL
         {
             listViewEXPlayList.BeginUpdate();
 
-            foreach (ListViewItem li in listViewEXPlayList.Items)
+            foreach (ListViewItem li in new System.Collections.ArrayList(listViewEXPlayList.Items))
             {
                 if (li.BackColor == Color.DimGray)
                 {
@@ -669,7 +669,8 @@ namespace AudioPlayerCTL
 
         /// <summary>
         /// Colours only the row at idx and scrolls it into view. An index outside the rows leaves
-        /// every row white.
+        /// every row white. The loop compares with sIdx, so a nested call made during DoEvents
+        /// (a failed file skipped on) leaves its newer index lit.
         /// </summary>
         public void UpdateSelectedIndex(int idx)
         {
@@ -679,7 +680,7 @@ namespace AudioPlayerCTL
 
             for (int i = 0; i < listViewEXPlayList.Items.Count; i++)
             {
-                if (i == idx)
+                if (i == sIdx)
                 {
                     listViewEXPlayList.Items[i].ForeColor = Color.DeepSkyBlue;
                     listViewEXPlayList.EnsureVisible(i);
