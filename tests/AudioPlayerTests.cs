@@ -376,14 +376,19 @@ namespace Tests
         [Fact]
         public void A9_PlaylistButtonShowsAndHidesThePlaylist()
         {
+            string[] files = Enumerable.Range(1, 10).Select(i => Wav(i + ".wav", 1)).ToArray();
             Start(() =>
             {
                 Assert.False(list.Visible);
+                AddFiles(files);
+                WaitForList(10);
                 Click("buttonBoxCTLPlayList");
                 Assert.True(list.Visible);
                 Assert.Equal(200, window.ClientSize.Height);
                 foreach (Control child in Descendants(player).Where(c => c.Visible))
                     Assert.True(window.ClientRectangle.Contains(window.RectangleToClient(child.RectangleToScreen(child.ClientRectangle))), child.Name);
+                Raise(View, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 5, 5, -1200));
+                Assert.InRange(View.Items[9].Bounds.Bottom, 0, View.ClientSize.Height - SystemInformation.HorizontalScrollBarHeight);
                 Click("buttonBoxCTLPlayList");
                 Assert.False(list.Visible);
                 Assert.Equal(90, window.ClientSize.Height);

@@ -860,6 +860,18 @@ namespace AudioPlayerCTL
             saveaslistfile(fileslist);
         }
 
+        /// <summary>
+        /// Lays the list out again when the playlist is shown: Mono's ListView sizes its scroll
+        /// bars as if none were shown while it is hidden, so rows loaded then could not all be
+        /// scrolled to.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            listViewEXPlayList.BeginUpdate();
+            listViewEXPlayList.EndUpdate();
+        }
+
         protected override void OnHandleDestroyed(EventArgs e)
         {
             base.OnHandleDestroyed(e);
