@@ -66,12 +66,13 @@ namespace Tests
                 AnswerMessageBox(DialogResult.OK);
                 merge.PerformClick();
                 Assert.Equal(new[] { "x2", "x4", "x1" }, Read(saveAs.Text));
-                File.Delete(saveAs.Text);
+                File.Delete(c);
+                saveAs.Text = Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "my.lists")).FullName, "merged");
                 AnswerMessageBox(DialogResult.OK);
                 merge.PerformClick();
             });
-            Assert.Equal(Path.Combine(dir, "merged.plst"), saveAs.Text);
-            Assert.Equal(new[] { "x2", "x4", "x1" }, Read(saveAs.Text));
+            Assert.Equal(Path.Combine(dir, "my.lists", "merged.plst"), saveAs.Text);
+            Assert.Equal(new[] { "x1", "x2" }, Read(saveAs.Text));
         }
 
         [Fact]

@@ -213,7 +213,10 @@ namespace Photo_List_Manager
                         // length, so both bitmaps must be the same size.
                         if (dimen == ImageDimension.GetDimensions(photolist[j]))
                         {
-                            if (BasicCompareImages(img, new Bitmap(photolist[j])))
+                            Bitmap candidate = new Bitmap(photolist[j]);
+                            bool isDuplicate = BasicCompareImages(img, candidate);
+                            candidate.Dispose();
+                            if (isDuplicate)
                             {
                                 c++;
                                 duplicatelist.Add(photolist[j]);
@@ -238,8 +241,8 @@ namespace Photo_List_Manager
 
                 img.Dispose();
                 img = null;
-                // Forces a collection so the bitmaps created for each candidate in this row can be
-                // reclaimed before the next row.
+                // Forces a collection so the memory used in this row can be reclaimed before the
+                // next row.
                 GC.Collect();
 
                 labelPhotoList.Text = string.Format("{0} ({1}/{2})", labelPhotoList.Tag, PhotoCount, (i + 1));                
@@ -299,12 +302,14 @@ namespace Photo_List_Manager
                         if (curr.Width < dimen.Width && curr.Height < dimen.Height)
                         {
                             dimen2 = curr;                            
-                            isDuplicate = AdvancedCompareImages(BitmapFromFile(photolist[i], dimen2), BitmapFromFile(photolist[j], dimen2));                            
+                            using (Bitmap reference = BitmapFromFile(photolist[i], dimen2), candidate = BitmapFromFile(photolist[j], dimen2))
+                                isDuplicate = AdvancedCompareImages(reference, candidate);
                         }
                         else
                         {
                             dimen2 = dimen;                            
-                            isDuplicate = AdvancedCompareImages(img, BitmapFromFile(photolist[j], dimen2));
+                            using (Bitmap candidate = BitmapFromFile(photolist[j], dimen2))
+                                isDuplicate = AdvancedCompareImages(img, candidate);
                         }
                         //compare images
                         if (isDuplicate)
@@ -457,10 +462,11 @@ namespace Photo_List_Manager
             Size dimenResized = ThumbSize(dimen.Width, dimen.Height, width, height);
             Bitmap bmp = new Bitmap(width, height);
             using (Graphics gfx = Graphics.FromImage(bmp))
+            using (Bitmap source = new Bitmap(file))
             {
                 // Centers the scaled image on the fixed-size canvas. Example: a 100x50 thumbnail
                 // in a 100x100 box is drawn at y = 25.
-                gfx.DrawImage(new Bitmap(file), ((width - dimenResized.Width) / 2), ((height - dimenResized.Height) / 2), dimenResized.Width, dimenResized.Height);                
+                gfx.DrawImage(source, ((width - dimenResized.Width) / 2), ((height - dimenResized.Height) / 2), dimenResized.Width, dimenResized.Height);                
             }
             GC.Collect();
             return bmp;
@@ -475,9 +481,10 @@ namespace Photo_List_Manager
         {
             Bitmap bmp = new Bitmap(size.Width, size.Height);            
             using (Graphics gfx = Graphics.FromImage(bmp))
+            using (Bitmap source = new Bitmap(file))
             {
                 // Stretches to exactly the requested size, so the aspect is not kept.
-                gfx.DrawImage(new Bitmap(file), 0, 0, size.Width, size.Height);               
+                gfx.DrawImage(source, 0, 0, size.Width, size.Height);               
             }
             return bmp;
         }

@@ -154,15 +154,16 @@ namespace Photo_List_Manager
 
         /// <summary>
         /// Forces a .plst extension. For example, "list.txt" becomes "list.plst", "list" becomes
-        /// "list.plst", and "list.plst" is unchanged.
+        /// "list.plst", and "list.plst" is unchanged. Only the file name is looked at, so a dot in a
+        /// folder name is not taken for an extension.
         /// </summary>
         private String FormatFileName(String path)
         {
             String returnstring = "";
-            string[] strList = path.Split(new Char[] { '.' });
+            string[] strList = Path.GetFileName(path).Split(new Char[] { '.' });
             if (strList.Length < 2)
             {
-                returnstring = strList[0] + ".plst";
+                returnstring = path + ".plst";
             }
             else if (strList[strList.Length - 1] != "plst")
             {
@@ -197,7 +198,16 @@ namespace Photo_List_Manager
             // The first read consumes the stream, so it is rewound before trying the older
             // ArrayList form. If both reads fail, the error is swallowed and an empty list is
             // returned, so a bad file adds nothing to the merge. The stream is closed either way.
-            FileStream fStream = new FileStream(fp, FileMode.Open);
+            // A file that can no longer be opened adds nothing either.
+            FileStream fStream;
+            try
+            {
+                fStream = new FileStream(fp, FileMode.Open, FileAccess.Read);
+            }
+            catch
+            {
+                return alist;
+            }
 
             try
             {
