@@ -11,6 +11,7 @@
 
 /* libgdiplus: under Mono a GpBitmap pointer is the HICON that Icon.FromHandle accepts. */
 extern int GdipCreateBitmapFromScan0(int width, int height, int stride, int format, void *scan0, void **bitmap);
+extern int GdipDisposeImage(void *image);
 #define PIXEL_FORMAT_32BPP_ARGB 0x26200A
 #define E_FAIL ((int32_t)0x80004005)
 #define ERROR_NOT_SUPPORTED 50
@@ -43,6 +44,9 @@ int ExtractIconExW(const void *file, int index, void **large, void **small, unsi
     if (small) *small = blank_icon();
     return 1;
 }
+
+/* Frees an icon made above. */
+int DestroyIcon(void *icon) { return icon != NULL && GdipDisposeImage(icon) == 0; }
 
 static char *trim(char *s)
 {

@@ -72,7 +72,13 @@ namespace Tests
 
             form.Dispose();
             NewDialog();
-            Assert.Equal(DialogResult.Cancel, Run(form, dialog.ShowDialog, () => Find<Button>(form, "buttonCancel").PerformClick()));
+            string home = Environment.GetEnvironmentVariable("HOMEPATH");
+            Environment.SetEnvironmentVariable("HOMEPATH", folder); // a home folder without Documents
+            try
+            {
+                Assert.Equal(DialogResult.Cancel, Run(form, dialog.ShowDialog, () => Find<Button>(form, "buttonCancel").PerformClick()));
+            }
+            finally { Environment.SetEnvironmentVariable("HOMEPATH", home); }
         }
 
         [Fact]
@@ -102,9 +108,28 @@ namespace Tests
                 Assert.True(Directory.Exists(created.Name));
                 EndEdit(created, "Renamed");
                 Assert.Equal(Path.Combine(folder, "Renamed"), created.Name);
+
+                Find<Button>(form, "buttonNewFolder").PerformClick();
+                created = DesktopFolderNode(folder).Nodes[Path.Combine(folder, "New folder (2)")];
+                AnswerMessageBox(DialogResult.OK);
+                EndEdit(created, "No/Such");
+                Assert.Equal(Path.Combine(folder, "New folder (2)"), created.Name);
+                Assert.Equal("New folder (2)", created.Text);
+
+                // A file named "New folder" stops the folder being made.
+                string blocked = Directory.CreateDirectory(Path.Combine(folder, "Blocked")).FullName;
+                File.WriteAllText(Path.Combine(blocked, "New folder"), "");
+                DesktopFolderNode(folder).Collapse();
+                DesktopFolderNode(folder).Expand();
+                Tree.SelectedNode = DesktopFolderNode(folder).Nodes[blocked];
+                AnswerMessageBox(DialogResult.OK);
+                Find<Button>(form, "buttonNewFolder").PerformClick();
+                Assert.False(Tree.LabelEdit);
+                string added = Directory.CreateDirectory(Path.Combine(desktop, "FolderEXTest added " + Guid.NewGuid().ToString("N"))).FullName;
+                Assert.True(WaitFor(() => DesktopFolderNode(added) != null), "watched again");
             });
             Assert.True(Directory.Exists(Path.Combine(folder, "Renamed")));
-            Assert.False(Directory.Exists(Path.Combine(folder, "New folder (2)")));
+            Assert.True(Directory.Exists(Path.Combine(folder, "New folder (2)")));
         }
 
         [Fact]

@@ -418,7 +418,8 @@ namespace FolderEX
 
         /// <summary>
         /// The watcher is switched off so the folder created and renamed here does not also come
-        /// back as a watcher event and get a second node. AfterLabelEdit turns it back on.
+        /// back as a watcher event and get a second node. AfterLabelEdit turns it back on, or
+        /// CreateNewFolder when the folder could not be made.
         /// </summary>
         private void buttonNewFolder_Click(object sender, EventArgs e)
         {
@@ -641,6 +642,7 @@ namespace FolderEX
             {
                 components.Dispose();
             }
+            if (disposing) dWatcher.Dispose();
             base.Dispose(disposing);
         }
 
@@ -939,8 +941,9 @@ namespace FolderEX
                 }
                 // Finds Documents by its position in the sorted texts and uses the same index in
                 // root.Nodes. That holds while root started empty and every add above succeeded.
+                // A home folder without Documents (moved elsewhere) has nothing to rename.
                 int index = texts.FindIndex(id => id.Contains("My Documents "));
-                root.Nodes[index].Text = "My Documents";
+                if (index >= 0) root.Nodes[index].Text = "My Documents";
                 
             }
         }
@@ -2128,6 +2131,11 @@ namespace FolderEX
                 }
                 node.BeginEdit();
             }
+            else
+            {
+                treeViewEXFolders.LabelEdit = false;
+                dWatcher.EnableRaisingEvents = true;
+            }
         }
 
         /// <summary>
@@ -2155,23 +2163,25 @@ namespace FolderEX
 
         /// <summary>
         /// A null target means the edit was cancelled and there is nothing to move. A failed move
-        /// is only reported.
+        /// is reported. Returns true only when the folder was moved.
         /// </summary>
-        private void RenameNewFolder(string opath, string npath)
+        private bool RenameNewFolder(string opath, string npath)
         {
             if (npath == null)
             {
-                return;
+                return false;
             }
 
             DirectoryInfo folder = new DirectoryInfo(opath);
             try
             {
                 folder.MoveTo(npath);
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                return false;
             }
         }
 
@@ -2181,7 +2191,7 @@ namespace FolderEX
         /// exists, the text is reset from the path and false is returned, so the label is not
         /// applied. OK reopens the edit with LabelEdit still on, once this edit has ended; Cancel
         /// removes the node and deletes the folder just created. Otherwise the folder is moved
-        /// first and Name updated after the move.
+        /// first and Name updated after the move; if the move fails, the label is not applied.
         /// </summary>
         private bool UpdateNewFolder(TreeNode node, string label)
         {
@@ -2208,18 +2218,18 @@ namespace FolderEX
             }
             else
             {
-                if (label != null)
+                if (label != null && RenameNewFolder(node.Name, ExtractFullPath(node.Name) + label))
                 {
-                    RenameNewFolder(node.Name, ExtractFullPath(node.Name) + label);
                     node.Name = ExtractFullPath(node.Name) + label;
                 }
                 else
                 {
                     node.Text = GetNewFolderName(node.Name);
+                    label = null;
                 }
                 treeViewEXFolders.LabelEdit = false;
             }
-            return true;
+            return label != null;
         }
 
         /// <summary>
@@ -2282,6 +2292,7 @@ namespace FolderEX
             SHGetSettings(ref fss, SSF_SHOWALLOBJECTS);
             fs.ShowAllObjects = !fss.State;
 
+            fss = new SHELLFLAGSTATE();
             SHGetSettings(ref fss, SSF_SHOWSUPERHIDDEN);
             fs.ShowSuperHidden = !fss.State;
 

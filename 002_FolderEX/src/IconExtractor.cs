@@ -86,18 +86,22 @@ namespace FolderEX
         {
             IntPtr large;
             IntPtr small;
-            // Asks for one icon only; handles returned here are never destroyed, so each call
-            // holds its icon handles.
+            // Asks for one icon only; the icon returned is a copy, and both handles are destroyed.
             ExtractIconEx(file, number, out large, out small, 1);
             try
             {
                 // When the file has no icon at that index the handle is zero and FromHandle
                 // throws, which becomes a null result.
-                return Icon.FromHandle(largeIcon ? large : small);
+                return (Icon)Icon.FromHandle(largeIcon ? large : small).Clone();
             }
             catch (Exception)
             {
                 return null;
+            }
+            finally
+            {
+                Win32.DestroyIcon(large);
+                Win32.DestroyIcon(small);
             }
         }
 

@@ -195,6 +195,7 @@ namespace FolderEX
 
             }
             catch { }
+            NetApiBufferFree(buffer);
             return shares;
         }
 
