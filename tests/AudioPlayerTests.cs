@@ -172,6 +172,13 @@ namespace Tests
             {
                 WaitForList(3);
                 Assert.Equal(new[] { "1 one.wav 00:03", "2 bad.wav ", "3 two.wav 01:05" }, Rows());
+
+                // A second batch added while the first is still being listed and read.
+                string[] many = Enumerable.Range(1, 30).Select(i => Wav("m" + i + ".wav", 1)).ToArray();
+                AddFiles(many);
+                AddFiles(Wav("four.wav", 4));
+                WaitForList(34);
+                Assert.Equal(many.Select((f, i) => (i + 4) + " m" + (i + 1) + ".wav 00:01").Concat(new[] { "34 four.wav 00:04" }), Rows().Skip(3));
             });
         }
 
@@ -280,17 +287,24 @@ namespace Tests
                 Assert.Equal(paused, Media.Position);
                 Click("buttonBoxCTLStop");
                 Assert.Equal(TimeSpan.Zero, Media.Position);
+                DoubleClickRow(0);
+                Assert.True(WaitFor(() => Field<bool>(player, "isPlaying") && Media.Position > TimeSpan.Zero), "the stopped file played again");
                 Click("buttonBoxCTLNext");
                 Assert.True(WaitFor(() => Shown("imageTextCTLFileName") == "two" && Media.Position > TimeSpan.Zero));
                 Assert.Equal(Color.DeepSkyBlue, View.Items[1].ForeColor);
                 Click("buttonBoxCTLPrev");
                 Assert.True(WaitFor(() => Shown("imageTextCTLFileName") == "one"));
-                Rectangle row = View.Items[2].Bounds;
-                Raise(View, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, row.X + 5, row.Y + row.Height / 2, 0));
+                DoubleClickRow(2);
                 Assert.True(WaitFor(() => Shown("imageTextCTLFileName") == "three"));
                 Assert.Equal(Color.DeepSkyBlue, View.Items[2].ForeColor);
                 Assert.Equal(Color.White, View.Items[0].ForeColor);
             });
+        }
+
+        private void DoubleClickRow(int index)
+        {
+            Rectangle row = View.Items[index].Bounds;
+            Raise(View, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, row.X + 5, row.Y + row.Height / 2, 0));
         }
 
         private string RepeatTip()

@@ -94,7 +94,7 @@ namespace AudioPlayerCTL
                 VolumeEXChanged(this, e);
         }
 
-        public int Volume { get { return (volume); } set { volume = value; } }
+        public int Volume { get { return (volume); } set { volume = value; this.sliderControlEXVolume.Value = value; } }
         /// <summary>
         /// Setting this applies the mute state to the player at once.
         /// </summary>
@@ -236,12 +236,15 @@ namespace AudioPlayerCTL
 
             // The credit text is drawn only when hosted by a process with another name,
             // right-aligned 8 pixels from the edge.
-            string pname = Process.GetCurrentProcess().ProcessName ;
+            Process process = Process.GetCurrentProcess();
+            string pname = process.ProcessName ;
+            process.Dispose();
 
             if (pname != "Photo Play")
             {
+                Font font = new Font("Verdana", 6.5F);
                 SizeF s = e.Graphics.MeasureString("© Brightwave Labs",
-                                                   new Font("Verdana", 6.5F));
+                                                   font);
                 SolidBrush sb = new SolidBrush(Color.Black);
 
                 e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
@@ -249,8 +252,10 @@ namespace AudioPlayerCTL
                 e.Graphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
                 e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
 
-                e.Graphics.DrawString("© Brightwave Labs", new Font("Verdana", 6.5F),
+                e.Graphics.DrawString("© Brightwave Labs", font,
                                        sb, new PointF(this.ClientSize.Width - s.Width - 8, 0));
+                font.Dispose();
+                sb.Dispose();
             }
         }
 
@@ -536,18 +541,18 @@ namespace AudioPlayerCTL
                 this.player.IsMuted = true;
             }
 
-            // Source is null before any Open or after Close; the file is then opened again and the
-            // state set to playing.
+            // Source is null before any Open or after Close; the file is then opened again. Either
+            // way the state is set to playing, also after Stop or Pause.
             if (player.Source == null)
             {
                 imageTextCTLFileName.ImageText = Path.GetFileNameWithoutExtension(new FileInfo(filename).Name);
                 System.Uri fileuri = new System.Uri(filename);
 
                 player.Open(fileuri);
-                buttonBoxCTLPlayPause.Image = AudioPlayer.Properties.Resources.Pause;
-                isPlaying = true;
-                isPaused = false;
             }
+            buttonBoxCTLPlayPause.Image = AudioPlayer.Properties.Resources.Pause;
+            isPlaying = true;
+            isPaused = false;
             
             player.Play();
             timerAudioControl.Start();

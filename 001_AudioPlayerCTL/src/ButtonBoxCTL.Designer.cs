@@ -10,6 +10,7 @@ namespace AudioPlayerCTL {
             if(disposing && (components != null)) {
                 components.Dispose();
             }
+            if(disposing) { image.Dispose(); bmp.Dispose(); }
             base.Dispose(disposing);
         }
 

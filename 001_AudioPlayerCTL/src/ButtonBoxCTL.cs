@@ -60,8 +60,11 @@ namespace AudioPlayerCTL {
             get { return image; }
             set {
                 // Works on a copy of the given bitmap. Remaking bmp at the new size keeps the two
-                // matched.
+                // matched. The bitmaps replaced are released.
+                Bitmap old = image;
                 image = new Bitmap(value);
+                old.Dispose();
+                bmp.Dispose();
                 bmp = new Bitmap(image.Width, image.Height);
                 if(autofit) { AutoFitControl(); }
                 Invalidate();
@@ -71,12 +74,12 @@ namespace AudioPlayerCTL {
         public bool AutoFit {
             get { return autofit; }
             set {
-                // Fits before the flag is stored. The Width change below raises OnResize, which
-                // refits only if autofit is now true, and then repaints.
+                // Fits before the flag is stored. When autofit is now true, the Width change below
+                // raises OnResize, which refits and then repaints.
                 if(value == true) { AutoFitControl(); }
                 autofit = value;
 
-                ++Width;
+                if(autofit) { ++Width; }
             }
         }
         

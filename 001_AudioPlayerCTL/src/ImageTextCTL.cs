@@ -92,8 +92,9 @@ namespace AudioPlayerCTL {
             } else if(imagetext == "") {
                 // With empty text the text image is not drawn. iText is kept, so setting the same
                 // text again reuses the current image.
-                e.Graphics.DrawRectangle(new Pen(new SolidBrush(BackColor)), 0, 0,
-                    ClientSize.Width, ClientSize.Height);
+                using(Pen pen = new Pen(BackColor)) {
+                    e.Graphics.DrawRectangle(pen, 0, 0, ClientSize.Width, ClientSize.Height);
+                }
             } else {
                 e.Graphics.DrawImage(image, x, (ClientSize.Height - image.Height) / 2 + 2);
             }
@@ -102,9 +103,11 @@ namespace AudioPlayerCTL {
         private void CreateImage() {
             Graphics g = CreateGraphics();
             fontsize = g.MeasureString(imagetext, imagefont);
+            g.Dispose();
             x1 = (int)fontsize.Width;
             y1 = (int)fontsize.Height;
 
+            image.Dispose();
             image = new Bitmap(x1, y1);
             g = Graphics.FromImage(image);
             
@@ -116,6 +119,8 @@ namespace AudioPlayerCTL {
             g.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
             g.DrawString(imagetext,
                 imagefont, br, new PointF(0, 0));
+            g.Dispose();
+            br.Dispose();
 
             // Trimming comes before the marquee test, so the test compares the cropped width.
             TrimImage();
@@ -184,14 +189,14 @@ namespace AudioPlayerCTL {
             Marshal.Copy(ptrImage, address, 0, bytesImage);
 
             int j = 0;
-            // Each pass scans backwards from offset i toward the previous row and records the
-            // column of the first nonzero byte. For a 100 px image, a hit 40 bytes back records
-            // 90.
-            for(int i = imageData.Stride; i < address.Length; i += imageData.Stride) {
-                j = i;
-                for(; j > i - imageData.Stride; j -= 1) {
+            // Each pass scans one row's alpha bytes backwards from its last pixel, the row ending
+            // at offset i, and records the column just past the first pixel that is not fully
+            // transparent. For a 100 px image, a hit 10 pixels back records 90.
+            for(int i = imageData.Stride; i <= address.Length; i += imageData.Stride) {
+                j = i - 1;
+                for(; j > i - imageData.Stride; j -= 4) {
                     if(address[j] != 0) {
-                        end.Add(image.Width - (i - j) / 4);
+                        end.Add(image.Width - (i - 1 - j) / 4);
                         break;
                     }
                 }
@@ -210,8 +215,11 @@ namespace AudioPlayerCTL {
                 Bitmap bmp = new Bitmap(xi, image.Height);
                 Graphics g = Graphics.FromImage(bmp);
                 g.DrawImage(image, 0, 0);
+                g.Dispose();
+                image.Dispose();
             
                 image = new Bitmap(bmp);
+                bmp.Dispose();
             }
         }
     }

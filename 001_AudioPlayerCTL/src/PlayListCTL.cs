@@ -304,7 +304,7 @@ namespace AudioPlayerCTL
                 UpdatelistViewPlayListCallback d = new UpdatelistViewPlayListCallback(UpdatelistViewPlayList);
                 listViewEXPlayList.Invoke(d, new object[] { file, fileidx });
             }
-            else
+            else if (!ListUpdateWorker.CancellationPending)
             {
                 ListViewItem li = new ListViewItem();
                 li.Text = fileidx.ToString();
@@ -320,29 +320,39 @@ namespace AudioPlayerCTL
         /// <summary>
         /// Runs on a worker thread, so every row is added through UpdatelistViewPlayList, which
         /// marshals to the UI thread. Numbering continues after the existing rows: with 5 rows, new
-        /// files become 6, 7, and so on.
+        /// files become 6, 7, and so on. The batch is the worker's own copy of flist, which the UI
+        /// thread may refill meanwhile.
         /// </summary>
         void ListUpdateWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            if (flist.Count > 0)
+            List<string> batch = (List<string>)e.Argument;
+            if (batch.Count > 0)
             {
                 int fileidx = listViewEXPlayList.Items.Count + 1;
-                foreach (string file in flist)
+                foreach (string file in batch)
                 {
                     UpdatelistViewPlayList(file, fileidx);
                     fileidx++;
                 }
-                // The length queue is replaced only after all rows exist, so each time lookup can
-                // find its row.
-                tList.Clear();
-                tList.TrimExcess();
-                tList.AddRange(flist);
+                e.Result = batch;
             }
         }
 
+        /// <summary>
+        /// The batch joins the length queue here, on the UI thread, only after all its rows exist,
+        /// so each time lookup can find its row. A queue that still holds files is being read, and
+        /// that chain goes on into the batch; otherwise a new chain is started.
+        /// </summary>
         void ListUpdateWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!ListTimeUpdateWorker.IsBusy)
+            if (e.Error != null || e.Result == null || ListUpdateWorker.CancellationPending)
+            {
+                return;
+            }
+            bool isReading = tList.Count > 0;
+            tList.AddRange((List<string>)e.Result);
+
+            if (!isReading && !ListTimeUpdateWorker.IsBusy)
             {
                 ListTimeUpdateWorker.RunWorkerAsync();
             }
@@ -366,9 +376,15 @@ namespace AudioPlayerCTL
             OpenMediaFile();
         }
 
+        /// <summary>
+        /// The queue is empty when Remove All came while the time worker ran.
+        /// </summary>
         void OpenMediaFile()
         {
-            mplayer.Open(new Uri(tList[0]));
+            if (tList.Count > 0)
+            {
+                mplayer.Open(new Uri(tList[0]));
+            }
         }
 
         void OpenFiles()
@@ -409,10 +425,11 @@ namespace AudioPlayerCTL
 
                     islistupdated = true;
 
-                    if (!ListUpdateWorker.IsBusy)
+                    while (ListUpdateWorker.IsBusy)
                     {
-                        ListUpdateWorker.RunWorkerAsync();
+                        Application.DoEvents();
                     }
+                    ListUpdateWorker.RunWorkerAsync(new List<string>(flist));
 
                     Thread.Sleep(2);
                 }
@@ -492,10 +509,11 @@ namespace AudioPlayerCTL
                 if (flist.Count > 0)
                 {
                     UpdateListFile();
-                    if (!ListUpdateWorker.IsBusy)
+                    while (ListUpdateWorker.IsBusy)
                     {
-                        ListUpdateWorker.RunWorkerAsync();
+                        Application.DoEvents();
                     }
+                    ListUpdateWorker.RunWorkerAsync(new List<string>(flist));
                 }
             }
         }
@@ -555,8 +573,8 @@ namespace AudioPlayerCTL
         }
 
         /// <summary>
-        /// CancelAsync only requests a stop, so a running worker may still finish after the lists
-        /// are cleared.
+        /// CancelAsync only requests a stop: a running list worker adds no more rows and its batch
+        /// is not queued, and a time worker still running finds the queue empty.
         /// </summary>
         void CleanPlayList()
         {
@@ -624,10 +642,11 @@ namespace AudioPlayerCTL
                 curfile = templist[0];
                 islistupdated = true;
 
-                if (!ListUpdateWorker.IsBusy)
+                while (ListUpdateWorker.IsBusy)
                 {
-                    ListUpdateWorker.RunWorkerAsync();
+                    Application.DoEvents();
                 }
+                ListUpdateWorker.RunWorkerAsync(new List<string>(flist));
 
                 UpdateListFile();
             }
@@ -816,7 +835,7 @@ namespace AudioPlayerCTL
             {
                 // curfile is taken from the row's full path. isfileselected is set here and never
                 // cleared in this class.
-                ListViewItem li = listViewEXPlayList.FindItemWithText(hit.Item.Text, true, 0);
+                ListViewItem li = hit.Item;
                 curfile = li.ToolTipText;
                 isfileselected = true;
                 sIdx = hit.Item.Index;
@@ -885,6 +904,7 @@ namespace AudioPlayerCTL
                 ListTimeUpdateWorker.CancelAsync();
             }
 
+            mplayer.Close();
             mplayer = null;
 
             GC.Collect(2, GCCollectionMode.Forced);
@@ -972,9 +992,9 @@ namespace AudioPlayerCTL
                 {
                     tlist.Selected = false;
                 }
-
-                listViewEXPlayList.EndUpdate();
             }
+
+            listViewEXPlayList.EndUpdate();
         }
 
         #endregion
@@ -987,10 +1007,11 @@ namespace AudioPlayerCTL
         static List<string> loadplaylistfile(string fp)
         {
             List<string> alist = new List<string>();
-            FileStream fs = new FileStream(fp, FileMode.Open);
-            DataContractSerializer dcs = new DataContractSerializer(alist.GetType());
-            alist = (List<string>)dcs.ReadObject(fs);
-            fs.Close();
+            using (FileStream fs = new FileStream(fp, FileMode.Open))
+            {
+                DataContractSerializer dcs = new DataContractSerializer(alist.GetType());
+                alist = (List<string>)dcs.ReadObject(fs);
+            }
             return alist;
         }
 
@@ -1002,11 +1023,12 @@ namespace AudioPlayerCTL
         {
             try
             {
-                FileStream fs = new FileStream(fp, FileMode.OpenOrCreate);
-                fs.SetLength(0);
-                DataContractSerializer dcs = new DataContractSerializer(alist.GetType());
-                dcs.WriteObject(fs, alist);
-                fs.Close();
+                using (FileStream fs = new FileStream(fp, FileMode.OpenOrCreate))
+                {
+                    fs.SetLength(0);
+                    DataContractSerializer dcs = new DataContractSerializer(alist.GetType());
+                    dcs.WriteObject(fs, alist);
+                }
 
                 // The silent mode is used for Default.plt, so its failures are never reported.
                 if (!isSilent)
