@@ -154,7 +154,9 @@ namespace FolderEX
         #region Events
         /// <summary>
         /// FileSystemWatcher raises its events on a thread-pool thread, so these handlers reach the
-        /// tree only through the Invoke-based helpers below.
+        /// tree only through Invoke: the node searches and the helpers below. Before the dialog
+        /// has a window, a search's Invoke throws and that event is dropped; each show reads the
+        /// tree anew.
         /// </summary>
         private void dWatcher_SourceCreated(object sender, FileSystemEventArgs e)
         {
@@ -200,7 +202,7 @@ namespace FolderEX
                 try
                 {
                     string fname = GetDesktopSubFolderName(fullpath);
-                    TreeNode[] nodes = treeViewEXFolders.Nodes.Find(fname, true);
+                    TreeNode[] nodes = (TreeNode[])Invoke(new Func<TreeNode[]>(() => treeViewEXFolders.Nodes.Find(fname, true)));
                     AddDesktopSubNode(nodes[0]);
                 }
                 catch
@@ -217,7 +219,7 @@ namespace FolderEX
         {
             try
             {
-                TreeNode[] nodes = treeViewEXFolders.Nodes.Find(fullpath, true);
+                TreeNode[] nodes = (TreeNode[])Invoke(new Func<TreeNode[]>(() => treeViewEXFolders.Nodes.Find(fullpath, true)));
                 DeleteDesktopNode(nodes[0]);
             }
             catch
@@ -229,7 +231,7 @@ namespace FolderEX
         {
             try
             {
-                TreeNode[] nodes = treeViewEXFolders.Nodes.Find(opath, true);
+                TreeNode[] nodes = (TreeNode[])Invoke(new Func<TreeNode[]>(() => treeViewEXFolders.Nodes.Find(opath, true)));
                 RenameDesktopNode(nodes[0], npath);
             }
             catch
