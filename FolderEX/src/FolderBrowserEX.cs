@@ -32,7 +32,7 @@ namespace FolderEX
             public bool State;
         }
 
-        public struct GLOBLEFOLDERSETTING
+        public struct GLOBALFOLDERSETTING
         {
             public bool ShowAllObjects;
             public bool ShowSuperHidden;
@@ -89,7 +89,7 @@ namespace FolderEX
         /// Set by LoadNodeFolders and consumed by BeforeExpand.
         /// </summary>
         private bool isError = false;
-        private GLOBLEFOLDERSETTING fstate;
+        private GLOBALFOLDERSETTING fstate;
         private Image folderIcon;
         #region IMAGES
         /// <summary>
@@ -352,7 +352,7 @@ namespace FolderEX
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
             treeViewEXFolders.BeforeExpand += new TreeViewCancelEventHandler(treeViewEXFolders_BeforeExpand);
             treeViewEXFolders.AfterLabelEdit += new NodeLabelEditEventHandler(treeViewEXFolders_AfterLabelEdit);
-            treeViewEXFolders.AfterCollapse += new TreeViewEventHandler(treeViewFolders_AfterCollapse);
+            treeViewEXFolders.AfterCollapse += new TreeViewEventHandler(treeViewEXFolders_AfterCollapse);
             dWatcher.Created += new FileSystemEventHandler(dWatcher_SourceCreated);
             dWatcher.Deleted += new FileSystemEventHandler(dWatcher_SourceDeleted);
             dWatcher.Renamed += new RenamedEventHandler(dWatcher_SourceRenamed);
@@ -370,7 +370,7 @@ namespace FolderEX
         /// <summary>
         /// Properties first, then the tree, then the selection, which searches the populated tree.
         /// </summary>
-        private void OpenFolderDialogEX_Load(object sender, EventArgs e)
+        private void FolderBrowserEX_Load(object sender, EventArgs e)
         {
             SetDialogProperties();
             PopulateTreeView();
@@ -744,7 +744,7 @@ namespace FolderEX
             this.Name = "FolderBrowserEX";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
-            this.Load += new System.EventHandler(this.OpenFolderDialogEX_Load);
+            this.Load += new System.EventHandler(this.FolderBrowserEX_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -1264,7 +1264,7 @@ namespace FolderEX
         /// Names are not paths. For any Name that GetDirectories cannot read, the exception leaves
         /// the children as they are. Folders without subfolders also keep theirs.
         /// </summary>
-        private void treeViewFolders_AfterCollapse(object sender, TreeViewEventArgs e)
+        private void treeViewEXFolders_AfterCollapse(object sender, TreeViewEventArgs e)
         {
             try
             {
@@ -2014,7 +2014,7 @@ namespace FolderEX
         #region Functions
         /// <summary>
         /// On 6.1 the four library type nodes are allowed, matched by their Text path, because
-        /// isSpecialPath redirects them to real folders. Any other node needs a Name that is an
+        /// ResolveSpecialPath redirects them to real folders. Any other node needs a Name that is an
         /// existing directory not on a CD-ROM drive. If the drive can't be queried, creation is
         /// allowed.
         /// </summary>
@@ -2056,7 +2056,7 @@ namespace FolderEX
         /// node named by the desktop directory; otherwise it returns the node itself. FullPath is
         /// built from node Texts, so changing these labels breaks the match.
         /// </summary>
-        private TreeNode isSpecialPath(TreeNode path)
+        private TreeNode ResolveSpecialPath(TreeNode path)
         {
             if ((ver.Major == 6 && ver.Minor == 1))
             {
@@ -2091,7 +2091,7 @@ namespace FolderEX
         /// not among the existing subfolders. The comparison uses whole paths and is
         /// case-sensitive.
         /// </summary>
-        private string GenarateNewFolder(string path)
+        private string GenerateNewFolder(string path)
         {
             int i = 2;
             string name = "New folder";
@@ -2105,16 +2105,16 @@ namespace FolderEX
         }
 
         /// <summary>
-        /// isSpecialPath maps the selection to the node whose Name is the real target directory.
+        /// ResolveSpecialPath maps the selection to the node whose Name is the real target directory.
         /// The folder is created under its generated name and the node put into edit mode; the
         /// rename happens later in AfterLabelEdit. Desktop folders go under desktopnode because the
         /// node returned for Desktop is detached.
         /// </summary>
         private void CreateNewFolder()
         {
-            TreeNode path = isSpecialPath(treeViewEXFolders.SelectedNode);
+            TreeNode path = ResolveSpecialPath(treeViewEXFolders.SelectedNode);
             TreeNode node = new TreeNode();
-            string name = GenarateNewFolder(path.Name);
+            string name = GenerateNewFolder(path.Name);
             treeViewEXFolders.LabelEdit = true;
             node.ImageIndex = IMAGEFOLDER;
             node.SelectedImageIndex = IMAGEFOLDER;
@@ -2286,9 +2286,9 @@ namespace FolderEX
         /// matching folders are left out of the tree. CheckShellState relies on this meaning.
         /// SHGetSettings is asked for one mask bit per call.
         /// </summary>
-        private GLOBLEFOLDERSETTING GetFolderShellSetting()
+        private GLOBALFOLDERSETTING GetFolderShellSetting()
         {
-            GLOBLEFOLDERSETTING fs = new GLOBLEFOLDERSETTING();
+            GLOBALFOLDERSETTING fs = new GLOBALFOLDERSETTING();
 
             SHELLFLAGSTATE fss = new SHELLFLAGSTATE();
             SHGetSettings(ref fss, SSF_SHOWALLOBJECTS);
@@ -2306,7 +2306,7 @@ namespace FolderEX
         /// ShowAllObjects is true and for system folders while ShowSuperHidden is true. Callers add
         /// a node only when this returns false.
         /// </summary>
-        private bool CheckShellState(DirectoryInfo folder, GLOBLEFOLDERSETTING fstate)
+        private bool CheckShellState(DirectoryInfo folder, GLOBALFOLDERSETTING fstate)
         {
             if ((folder.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden && fstate.ShowAllObjects)
             {

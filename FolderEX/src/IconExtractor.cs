@@ -130,8 +130,8 @@ namespace FolderEX
                 StringBuilder buf = new StringBuilder(500);
                 // Reads "icon=file,index" from the [Autorun] section; an empty default makes a
                 // missing key return 0.
-                int reset = GetPrivateProfileString("Autorun", "icon", "", buf, buf.Capacity, inifile);
-                if (reset > 0)
+                int length = GetPrivateProfileString("Autorun", "icon", "", buf, buf.Capacity, inifile);
+                if (length > 0)
                 {
                     // The drive root is prefixed to the file part, e.g. "D:\" + "setup.ico" gives
                     // "D:\setup.ico".
@@ -166,30 +166,30 @@ namespace FolderEX
             //Is exist of desktop.ini ?
             string inifile = Path.Combine(path, "desktop.ini");
 
-            // A missing desktop.ini or key simply yields reset 0, so no existence check is needed
+            // A missing desktop.ini or key simply yields length 0, so no existence check is needed
             // first.
             try
             {
                 StringBuilder buf1 = new StringBuilder(500);
                 StringBuilder buf2 = new StringBuilder(500);
-                int reset = 0;
+                int length = 0;
                 //In XP
                 if (Environment.OSVersion.Version.Major == 5)
                 {
-                    reset = GetPrivateProfileString(".ShellClassInfo", "IconFile", "", buf1, buf1.Capacity, inifile);
-                    // Only the IconIndex read decides reset, so a missing IconFile with an index
+                    length = GetPrivateProfileString(".ShellClassInfo", "IconFile", "", buf1, buf1.Capacity, inifile);
+                    // Only the IconIndex read decides length, so a missing IconFile with an index
                     // still counts as customized.
-                    reset = GetPrivateProfileString(".ShellClassInfo", "IconIndex", "", buf2, buf2.Capacity, inifile);
+                    length = GetPrivateProfileString(".ShellClassInfo", "IconIndex", "", buf2, buf2.Capacity, inifile);
                     buf1.Append(',');
                     buf1.Append(buf2);
                 }
                 //In Vista/7
                 else
                 {
-                    reset = GetPrivateProfileString(".ShellClassInfo", "IconResource", "", buf1, buf1.Capacity, inifile);
+                    length = GetPrivateProfileString(".ShellClassInfo", "IconResource", "", buf1, buf1.Capacity, inifile);
                 }
 
-                if (reset > 0)
+                if (length > 0)
                 {
                     // Only the last path element is kept, e.g. "C:\Icons\a.dll,3" gives "a.dll".
                     rtn.IconResFile = (new DirectoryInfo(buf1.ToString().Split(',')[0])).Name;

@@ -70,7 +70,7 @@ namespace FolderEX
         [System.Runtime.InteropServices.DllImportAttribute("Netapi32", EntryPoint = "NetServerEnum", CharSet = CharSet.Auto, SetLastError = true)]
         [System.Security.SuppressUnmanagedCodeSecurity]
         public static extern int NetServerEnum(
-            string ServerNane,         // must be null
+            string ServerName,         // must be null
             int dwLevel,
             ref IntPtr pBuf,
             int dwPrefMaxLen,
@@ -165,7 +165,7 @@ namespace FolderEX
                     level = 1;
                     rc = NetShareEnum(server, level, out buffer, -1, out entriesRead, out totalEntries, ref hResume);
                 }
-                if (rc == 0 && entriesRead > 0)
+                if (rc == NO_ERROR && entriesRead > 0)
                 {
                     // The stride must match the level actually used, or later entries are read at
                     // wrong offsets.

@@ -27,7 +27,7 @@ namespace FolderEX
         private Point mPoint = new Point(0, 0);
         #endregion
 
-        #region Constructer
+        #region Constructor
 
         public TreeViewEX() : base()
         {
