@@ -338,7 +338,7 @@ namespace AudioPlayerCTL
         {
             // Dividing by 100f keeps the fraction, so slider value 25 becomes volume 0.25 instead
             // of integer 0.
-            player.Volume = (double)(this.sliderControlEXVolume.Value / 100f);
+            player.Volume = this.sliderControlEXVolume.Value / 100f;
 
             this.volume   = this.sliderControlEXVolume.Value;
 
@@ -580,7 +580,7 @@ namespace AudioPlayerCTL
                     imageTextCTLDuration.ImageText = stm + "00:00";
                 }
                 
-                player.Volume = (double)(this.sliderControlEXVolume.Value / 100F);
+                player.Volume = this.sliderControlEXVolume.Value / 100F;
                 // The seek bar counts whole seconds, so a 3:25 track gives Maximum 205, and a bar
                 // value maps straight to TimeSpan.FromSeconds.
                 progressBarTXSeek.Maximum = (int)sduration.TimeSpan.TotalSeconds;
@@ -673,7 +673,7 @@ namespace AudioPlayerCTL
 
         private void UpdateMediaStatus()
         {
-            cduration = (Duration)(player.Position);
+            cduration = player.Position;
 
             if (cduration.HasTimeSpan)
             {

@@ -32,7 +32,7 @@ namespace AudioPlayerCTL {
         private BitmapData BmpData;
         private IntPtr ptrBase, ptrBmp;
         private int bytesBase, bytesBmp;
-        private byte[] addressBase, addressBmp;
+        private byte[] pixelsBase, pixelsBmp;
 
         private Bitmap bmp;
         private Bitmap image;
@@ -41,10 +41,10 @@ namespace AudioPlayerCTL {
         public ButtonBoxCTL() {
             InitializeComponent();
             
-            MouseDown += new MouseEventHandler(ButtonCTL_MouseDown);
-            MouseUp += new MouseEventHandler(ButtonCTL_MouseUp);
-            MouseMove += new MouseEventHandler(ButtonCTL_MouseMove);
-            MouseLeave += new EventHandler(ButtonCTL_MouseLeave);
+            MouseDown += new MouseEventHandler(ButtonBoxCTL_MouseDown);
+            MouseUp += new MouseEventHandler(ButtonBoxCTL_MouseUp);
+            MouseMove += new MouseEventHandler(ButtonBoxCTL_MouseMove);
+            MouseLeave += new EventHandler(ButtonBoxCTL_MouseLeave);
             
             // The field is always null here, so a blank image the size of the client area is made,
             // with a bmp to match. ButtonGlow locks bmp using image's rectangle, so the two must
@@ -134,7 +134,7 @@ namespace AudioPlayerCTL {
             Invalidate();
         }
 
-        private void ButtonCTL_MouseDown(object sender, MouseEventArgs e) {
+        private void ButtonBoxCTL_MouseDown(object sender, MouseEventArgs e) {
             if(e.Button == MouseButtons.Left) {
                 mStatus = BUTTONMOUSEDOWN;
                 mdstatus = true;
@@ -145,7 +145,7 @@ namespace AudioPlayerCTL {
             }
         }
 
-        private void ButtonCTL_MouseUp(object sender, MouseEventArgs e) {
+        private void ButtonBoxCTL_MouseUp(object sender, MouseEventArgs e) {
             if(mdstatus == true) {
                 // Goes to the leave state rather than hover, so the next MouseMove enters hover
                 // again and rewrites bmp with the 0.6 hover tint.
@@ -156,7 +156,7 @@ namespace AudioPlayerCTL {
             }
         }
 
-        private void ButtonCTL_MouseMove(object sender, MouseEventArgs e) {
+        private void ButtonBoxCTL_MouseMove(object sender, MouseEventArgs e) {
             // Tints only on entering hover, not on every move, and never while pressed.
             if(mStatus != BUTTONMOUSEMOVE && mdstatus == false) {
                 mStatus = BUTTONMOUSEMOVE;
@@ -167,7 +167,7 @@ namespace AudioPlayerCTL {
             }
         }
         
-        private void ButtonCTL_MouseLeave(object sender, EventArgs e) {
+        private void ButtonBoxCTL_MouseLeave(object sender, EventArgs e) {
             if(mStatus != BUTTONMOUSELEAVE && mdstatus == false) {
                 mStatus = BUTTONMOUSELEAVE;
 
@@ -190,25 +190,25 @@ namespace AudioPlayerCTL {
             ptrBase = BaseData.Scan0;
             ptrBmp = BmpData.Scan0;
             bytesBase = Math.Abs(BaseData.Stride) * image.Height;
-            addressBase = new byte[bytesBase];
+            pixelsBase = new byte[bytesBase];
             bytesBmp = Math.Abs(BmpData.Stride) * image.Height;
-            addressBmp = new byte[bytesBmp];
+            pixelsBmp = new byte[bytesBmp];
 
-            Marshal.Copy(ptrBase, addressBase, 0, bytesBase);
-            Marshal.Copy(ptrBmp, addressBmp, 0, bytesBmp);
+            Marshal.Copy(ptrBase, pixelsBase, 0, bytesBase);
+            Marshal.Copy(ptrBmp, pixelsBmp, 0, bytesBmp);
 
-            for(int i = 0; i < addressBase.Length; i += 4) {
+            for(int i = 0; i < pixelsBase.Length; i += 4) {
                 // Each pixel is stored as bytes B, G, R, A. Pixels with zero alpha are skipped, so
                 // bmp keeps whatever it already had there.
-                if(addressBase[i + 3] != 0) {
-                    addressBmp[i] = (byte)(addressBase[i] * (1 - blend) + gcol.B * blend);
-                    addressBmp[i + 1] = (byte)(addressBase[i + 1] * (1 - blend) + gcol.G * blend);
-                    addressBmp[i + 2] = (byte)(addressBase[i + 2] * (1 - blend) + gcol.R * blend);
-                    addressBmp[i + 3] = addressBase[i + 3];
+                if(pixelsBase[i + 3] != 0) {
+                    pixelsBmp[i] = (byte)(pixelsBase[i] * (1 - blend) + gcol.B * blend);
+                    pixelsBmp[i + 1] = (byte)(pixelsBase[i + 1] * (1 - blend) + gcol.G * blend);
+                    pixelsBmp[i + 2] = (byte)(pixelsBase[i + 2] * (1 - blend) + gcol.R * blend);
+                    pixelsBmp[i + 3] = pixelsBase[i + 3];
                 }
             }
 
-            Marshal.Copy(addressBmp, 0, ptrBmp, bytesBmp);
+            Marshal.Copy(pixelsBmp, 0, ptrBmp, bytesBmp);
             
             image.UnlockBits(BaseData);
             bmp.UnlockBits(BmpData);

@@ -185,17 +185,17 @@ namespace AudioPlayerCTL {
                 PixelFormat.Format32bppArgb);
             IntPtr ptrImage = imageData.Scan0;
             int bytesImage = Math.Abs(imageData.Stride) * image.Height;
-            byte[] address = new byte[bytesImage];
-            Marshal.Copy(ptrImage, address, 0, bytesImage);
+            byte[] pixels = new byte[bytesImage];
+            Marshal.Copy(ptrImage, pixels, 0, bytesImage);
 
             int j = 0;
             // Each pass scans one row's alpha bytes backwards from its last pixel, the row ending
             // at offset i, and records the column just past the first pixel that is not fully
             // transparent. For a 100 px image, a hit 10 pixels back records 90.
-            for(int i = imageData.Stride; i <= address.Length; i += imageData.Stride) {
+            for(int i = imageData.Stride; i <= pixels.Length; i += imageData.Stride) {
                 j = i - 1;
                 for(; j > i - imageData.Stride; j -= 4) {
-                    if(address[j] != 0) {
+                    if(pixels[j] != 0) {
                         end.Add(image.Width - (i - 1 - j) / 4);
                         break;
                     }
