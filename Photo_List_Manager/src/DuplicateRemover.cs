@@ -325,7 +325,7 @@ namespace Photo_List_Manager
                     }
                     c = (((j - i) * 100) / (PhotoCount - (i + 1)));
                     //update progress bar
-                    labelPhotoList.Text = string.Format("{0} ({1}/{2}) - {3}%", new object[] { labelPhotoList.Tag, PhotoCount, (i + 1), c });
+                    labelPhotoList.Text = string.Format("{0} ({1}/{2}) - {3}%", labelPhotoList.Tag, PhotoCount, (i + 1), c);
                     progressBarTXPhotoList.Value = ((i + 1) + ((float)(j + 1) / PhotoCount)); 
                     Application.DoEvents();
                     GC.Collect();
@@ -349,19 +349,19 @@ namespace Photo_List_Manager
 
             // Stride is negative for bottom-up bitmaps, hence the absolute value.
             int bytes_first = Math.Abs(bitmapdata_first.Stride) * bitmapdata_first.Height;            
-            byte[] one_first = new byte[bytes_first];            
+            byte[] pixels_first = new byte[bytes_first];            
 
             int bytes_second = Math.Abs(bitmapdata_second.Stride) * bitmapdata_second.Height;            
-            byte[] one_second = new byte[bytes_second];
+            byte[] pixels_second = new byte[bytes_second];
 
-            Marshal.Copy(ptr_first, one_first, 0, bytes_first);            
-            Marshal.Copy(ptr_second, one_second, 0, bytes_second);
+            Marshal.Copy(ptr_first, pixels_first, 0, bytes_first);            
+            Marshal.Copy(ptr_second, pixels_second, 0, bytes_second);
 
             bool Equal = true;
 
-            for (int counter = 0; counter < one_first.Length; counter++)
+            for (int counter = 0; counter < pixels_first.Length; counter++)
             {
-                if (one_first[counter] != one_second[counter]) 
+                if (pixels_first[counter] != pixels_second[counter]) 
                 { 
                     Equal = false; 
                     break; 
@@ -390,28 +390,28 @@ namespace Photo_List_Manager
             IntPtr ptr_second = bitmapdata_second.Scan0;            
 
             int bytes_first = Math.Abs(bitmapdata_first.Stride) * bitmapdata_first.Height;
-            byte[] one_first = new byte[bytes_first];            
+            byte[] pixels_first = new byte[bytes_first];            
             
             int bytes_second = Math.Abs(bitmapdata_second.Stride) * bitmapdata_second.Height;
-            byte[] one_second = new byte[bytes_second];
+            byte[] pixels_second = new byte[bytes_second];
 
-            Marshal.Copy(ptr_first, one_first, 0, bytes_first);            
-            Marshal.Copy(ptr_second, one_second, 0, bytes_second);
+            Marshal.Copy(ptr_first, pixels_first, 0, bytes_first);            
+            Marshal.Copy(ptr_second, pixels_second, 0, bytes_second);
 
             int x = 0;
-            for (int i = 0; i < one_first.Length; i += 4)
+            for (int i = 0; i < pixels_first.Length; i += 4)
             {
                 // A pixel differs when any of its four bytes is more than 20 away from the other
-                // image. The bytes are promoted to int, so one_second[i] - 20 can go negative and
+                // image. The bytes are promoted to int, so pixels_second[i] - 20 can go negative and
                 // does not wrap.
-                if (one_first[i] < (one_second[i] - 20) ||
-                    one_first[i] > (one_second[i] + 20) ||
-                    one_first[i + 1] < (one_second[i + 1] - 20) ||
-                    one_first[i + 1] > (one_second[i + 1] + 20) ||
-                    one_first[i + 2] < (one_second[i + 2] - 20) ||
-                    one_first[i + 2] > (one_second[i + 2] + 20) ||
-                    one_first[i + 3] < (one_second[i + 3] - 20) ||
-                    one_first[i + 3] > (one_second[i + 3] + 20))
+                if (pixels_first[i] < (pixels_second[i] - 20) ||
+                    pixels_first[i] > (pixels_second[i] + 20) ||
+                    pixels_first[i + 1] < (pixels_second[i + 1] - 20) ||
+                    pixels_first[i + 1] > (pixels_second[i + 1] + 20) ||
+                    pixels_first[i + 2] < (pixels_second[i + 2] - 20) ||
+                    pixels_first[i + 2] > (pixels_second[i + 2] + 20) ||
+                    pixels_first[i + 3] < (pixels_second[i + 3] - 20) ||
+                    pixels_first[i + 3] > (pixels_second[i + 3] + 20))
                 {
                     x++;
                     // x counts pixels but is divided by the byte count, so the limit of 3 is 3% of
@@ -528,20 +528,20 @@ namespace Photo_List_Manager
             Size thumb = new Size(0, 0);
             if (x > iWidth || y > iHeight)
             {
-                float rource_ratio = (float)x / (float)y;
-                float res_width = (float)iWidth / (float)iHeight;
+                float source_ratio = (float)x / y;
+                float res_width = (float)iWidth / iHeight;
 
-                if (res_width > rource_ratio)
+                if (res_width > source_ratio)
                 {
-                    rource_ratio = (float)x / (float)y;
-                    res_width = ((y - iHeight) * rource_ratio);
+                    source_ratio = (float)x / y;
+                    res_width = ((y - iHeight) * source_ratio);
                     thumb.Height = iHeight;
                     thumb.Width = x - (int)res_width;
                 }
-                else if (res_width < rource_ratio)
+                else if (res_width < source_ratio)
                 {
-                    rource_ratio = (float)y / (float)x;
-                    res_width = ((x - iWidth) * rource_ratio);
+                    source_ratio = (float)y / x;
+                    res_width = ((x - iWidth) * source_ratio);
                     thumb.Width = iWidth;
                     thumb.Height = y - (int)res_width;
                 }
