@@ -114,7 +114,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A1_SettingsAreReadAtStartAndWrittenAtClose()
+        public void SettingsAreReadAtStartAndWrittenAtClose()
         {
             RegistryKey key = Field<RegistryKey>(new AudioControlEX(), "regKey");
             key.SetValue("Volume", "40");
@@ -141,7 +141,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A1_BadSettingsFallBackToDefaults()
+        public void BadSettingsFallBackToDefaults()
         {
             RegistryKey key = Field<RegistryKey>(new AudioControlEX(), "regKey");
             key.SetValue("Volume", "loud");
@@ -156,7 +156,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A2_AddFilesSkipsRepeatsFillsLengthsAndDefaultPlaylistComesBack()
+        public void AddFilesSkipsRepeatsFillsLengthsAndDefaultPlaylistComesBack()
         {
             string one = Wav("one.wav", 3), two = Wav("two.wav", 65), bad = NotAudio("bad.wav");
             Start(() =>
@@ -183,7 +183,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A2_AddFolderWithSubfoldersAndAddPlaylist()
+        public void AddFolderWithSubfoldersAndAddPlaylist()
         {
             string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
             string folder = Directory.CreateDirectory(Path.Combine(desktop, "AudioTest " + Guid.NewGuid().ToString("N"))).FullName;
@@ -226,7 +226,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A3_RemoveSelectedRowsThenRemoveAll()
+        public void RemoveSelectedRowsThenRemoveAll()
         {
             string one = Wav("one.wav", 1), two = Wav("two.wav", 1), three = Wav("three.wav", 1), four = Wav("four.wav", 1);
             Start(() =>
@@ -248,7 +248,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A4_SaveAndLoadPlaylist()
+        public void SaveAndLoadPlaylist()
         {
             string one = Wav("one.wav", 1), two = Wav("two.wav", 1);
             string saved = Path.Combine(dir, "mine.plt");
@@ -270,7 +270,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A5_PlayPauseStopNextPreviousAndDoubleClick()
+        public void PlayPauseStopNextPreviousAndDoubleClick()
         {
             string one = Wav("one.wav", 30), two = Wav("two.wav", 30), three = Wav("three.wav", 30);
             Start(() =>
@@ -313,7 +313,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A6_TrackEndFollowsRepeatModeAndFailedFilesAreSkipped()
+        public void TrackEndFollowsRepeatModeAndFailedFilesAreSkipped()
         {
             string one = Wav("one.wav", 1), bad = NotAudio("bad.wav"), two = Wav("two.wav", 2);
             Start(() =>
@@ -344,7 +344,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A7_SeekByClickingAndDragging()
+        public void SeekByClickingAndDragging()
         {
             string one = Wav("one.wav", 100);
             Start(() =>
@@ -363,7 +363,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A8_VolumeSliderSetsPlayerVolumeAndRaisesVolumeEXChanged()
+        public void VolumeSliderSetsPlayerVolumeAndRaisesVolumeEXChanged()
         {
             Start(() =>
             {
@@ -388,7 +388,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A9_PlaylistButtonShowsAndHidesThePlaylist()
+        public void PlaylistButtonShowsAndHidesThePlaylist()
         {
             string[] files = Enumerable.Range(1, 10).Select(i => Wav(i + ".wav", 1)).ToArray();
             Start(() =>

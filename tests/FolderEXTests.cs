@@ -44,7 +44,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F1_BrowseChooseOkAndCancel()
+        public void BrowseChooseOkAndCancel()
         {
             string sub = Directory.CreateDirectory(Path.Combine(folder, "Sub")).FullName;
             NewDialog();
@@ -82,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F1_HiddenFoldersAreLeftOut()
+        public void HiddenFoldersAreLeftOut()
         {
             Directory.CreateDirectory(Path.Combine(folder, ".hidden"));
             Directory.CreateDirectory(Path.Combine(folder, "shown"));
@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F2_MakeNewFolderAndRenameIt()
+        public void MakeNewFolderAndRenameIt()
         {
             Directory.CreateDirectory(Path.Combine(folder, "New folder"));
             NewDialog();
@@ -133,7 +133,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F2_ExistingNameAsksAgainOrRemovesTheNewFolder()
+        public void ExistingNameAsksAgainOrRemovesTheNewFolder()
         {
             Directory.CreateDirectory(Path.Combine(folder, "Taken"));
             string caption = null;
@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F3_DesktopChangesShowInTheOpenTree()
+        public void DesktopChangesShowInTheOpenTree()
         {
             string added = Path.Combine(desktop, "FolderEXTest added " + Guid.NewGuid().ToString("N"));
             string renamed = added + " renamed";
@@ -201,7 +201,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F4_PropertiesApplyWhenShownAndResetRestoresDefaults()
+        public void PropertiesApplyWhenShownAndResetRestoresDefaults()
         {
             NewDialog();
             dialog.Caption = "Pick one";
@@ -236,7 +236,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F5_PathTheTreeDoesNotHoldOpensWithNothingPreselected()
+        public void PathTheTreeDoesNotHoldOpensWithNothingPreselected()
         {
             string elsewhere = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "FolderEXTest " + Guid.NewGuid().ToString("N"))).FullName;
             NewDialog();

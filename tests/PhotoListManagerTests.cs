@@ -37,7 +37,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P1_BrowseRemoveAndMergeToTypedName()
+        public void BrowseRemoveAndMergeToTypedName()
         {
             string a = Write("a.plst", new List<string> { "x1", "x2" });
             string b = Write("b.plst", new List<string> { "x3" });
@@ -76,7 +76,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P1_MergeWithoutUnavailablePhotosThroughSaveAs()
+        public void MergeWithoutUnavailablePhotosThroughSaveAs()
         {
             string photo = MakePng("photo.png", 4, 4, (x, y) => Color.Red);
             string a = Write("a.plst", new List<string> { photo, Path.Combine(dir, "gone1.png") });
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_BasicCompareFindsOnlyExactCopies()
+        public void BasicCompareFindsOnlyExactCopies()
         {
             DialogResult result;
             DuplicateRemover remover = Scan(false, form =>
@@ -160,7 +160,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P3_AdvancedCompareFindsScaledAndNearCopies()
+        public void AdvancedCompareFindsScaledAndNearCopies()
         {
             DialogResult result;
             DuplicateRemover remover = Scan(true, form => Find<Button>(form, "buttonUpdate").PerformClick(), out result);
@@ -170,7 +170,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P4_CancelClearsTheResultAndTheListPanelOpensAndCloses()
+        public void CancelClearsTheResultAndTheListPanelOpensAndCloses()
         {
             DialogResult result;
             DuplicateRemover remover = Scan(false, form =>
@@ -194,7 +194,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P4_AbortStopsTheScanAndCloseFindsNothing()
+        public void AbortStopsTheScanAndCloseFindsNothing()
         {
             DuplicateRemover remover = new DuplicateRemover { PhotoList = Photos() };
             Button abort = Find<Button>(remover, "buttonCloseType");
