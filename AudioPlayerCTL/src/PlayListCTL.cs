@@ -48,7 +48,7 @@ namespace AudioPlayerCTL
         BackgroundWorker ListUpdateWorker = new BackgroundWorker();
         BackgroundWorker ListTimeUpdateWorker = new BackgroundWorker();
 
-        private delegate void UpdatelistViewPlayListCallback(string listdata, int filecount);
+        private delegate void UpdatelistViewPlayListCallback(string file, int fileidx);
 
         bool rButton;
         int sIdx;
@@ -204,8 +204,8 @@ namespace AudioPlayerCTL
             ListTimeUpdateWorker.DoWork += new DoWorkEventHandler(ListTimeUpdateWorker_DoWork);
             ListTimeUpdateWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(ListTimeUpdateWorker_RunWorkerCompleted);
 
-            listViewEXPlayList.MouseDown += new MouseEventHandler(listViewPlayList_MouseDown);
-            listViewEXPlayList.MouseUp += new MouseEventHandler(listViewPlayList_MouseUp);
+            listViewEXPlayList.MouseDown += new MouseEventHandler(listViewEXPlayList_MouseDown);
+            listViewEXPlayList.MouseUp += new MouseEventHandler(listViewEXPlayList_MouseUp);
 
 
             DoubleBuffered = true;
@@ -915,7 +915,7 @@ namespace AudioPlayerCTL
         /// Reselects the DimGray rows before the click is handled, so Ctrl or Shift clicks extend
         /// the marked set instead of replacing it.
         /// </summary>
-        private void listViewPlayList_MouseDown(object sender, MouseEventArgs e)
+        private void listViewEXPlayList_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -940,7 +940,7 @@ namespace AudioPlayerCTL
             }
         }
 
-        private void listViewPlayList_MouseUp(object sender, MouseEventArgs e)
+        private void listViewEXPlayList_MouseUp(object sender, MouseEventArgs e)
         {
             listViewEXPlayList.EndUpdate();
             listViewEXPlayList.EndUpdate();
